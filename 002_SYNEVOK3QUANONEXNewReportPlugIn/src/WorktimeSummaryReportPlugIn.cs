@@ -10,7 +10,6 @@ using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Orm.DataEntity;
-using Kingdee.BOS.Orm.Util;
 using Kingdee.BOS.Util;
 
 namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
