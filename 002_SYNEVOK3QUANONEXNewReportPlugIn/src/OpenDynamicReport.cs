@@ -50,13 +50,13 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             base.BarItemClick(e);
             if (e.BarItemKey.Equals("SYNEVO_tbButton_1"))
             {
+                try 
+                {
                 // These ToString calls throw on an empty field, and that lands in the catch with
                 // the date format message.
                 string str = Model.GetValue("F_SYNEVO_Text").ToString();
                 string str2 = Model.GetValue("F_SYNEVO_CheckBox").ToString();
                 string str3 = Model.GetValue("F_SYNEVO_HOLIDAY").ToString();
-                try 
-                {
                     // The month must be a yyyyMM number no later than the current month; text that
                     // will not parse drops to the catch.
                     if (int.Parse(str) > Convert.ToInt32(DateTime.Now.ToString("yyyyMM")))
