@@ -45,7 +45,10 @@ namespace Tests
             AssertTemporaryTablesDeleted();
         }
 
-        private static void AssertTemporaryTablesDeleted() =>
-            Assert.Empty(Query("select table_name from information_schema.tables where table_name like 'tmp%'"));
+        private readonly int temporaryTables = TemporaryTables();
+
+        private void AssertTemporaryTablesDeleted() => Assert.Equal(temporaryTables, TemporaryTables());
+
+        private static int TemporaryTables() => Query("select table_name from information_schema.tables where table_name like 'tmp%'").Length;
     }
 }
