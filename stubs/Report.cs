@@ -65,9 +65,9 @@ namespace Kingdee.BOS.Core.Report
 
     public class SummaryField
     {
-        public SummaryField(string key, BOSEnums.Enu_SummaryType summaryType) { Key = key; SummaryType = summaryType; }
+        /// <summary>The host sums every summary field, the one type the plug-ins use.</summary>
+        public SummaryField(string key, BOSEnums.Enu_SummaryType summaryType) { Key = key; }
         public string Key { get; }
-        public BOSEnums.Enu_SummaryType SummaryType { get; }
     }
 
     public class SysReportShowParameter : DynamicFormShowParameter
