@@ -108,7 +108,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ImportReplacesTheTableWithSheet1FromItsSecondDataRow()
+        public void ImportReplacesTheTableWithEveryDataRowOfSheet1()
         {
             Upload("example/dept-subjects.xlsx", "dept-subjects.xlsx");
             Execute("insert into SYNEVO_T_BMKMDYB(FID, F_SYNEVO_DEP) values ('OLD', '旧')");
@@ -118,7 +118,19 @@ namespace Tests
             Assert.Equal(new[] { "上传完成", "导入完成" }, view.Messages);
             Assert.True(view.GetControl<Button>("F_SYNEVO_BUTTON").Enabled);
             var rows = Query("select F_SYNEVO_NUMBER, F_SYNEVO_FW, F_SYNEVO_ZD from SYNEVO_T_BMKMDYB order by F_SYNEVO_NUMBER");
-            Assert.Equal(new[] { ("BM02", 20m, 43m), ("BM03", 30m, 53m) }, rows.Select(r => ((string)r[0], (decimal)r[1], (decimal)r[2])));
+            Assert.Equal(new[] { ("BM01", 10m, 33m), ("BM02", 20m, 43m), ("BM03", 30m, 53m) }, rows.Select(r => ((string)r[0], (decimal)r[1], (decimal)r[2])));
+        }
+
+        [Fact]
+        public void ImportThatFailsOnARowKeepsTheOldRows()
+        {
+            Upload("tests/bad-amount.xlsx", "bad-amount.xlsx");
+            Execute("insert into SYNEVO_T_BMKMDYB(FID, F_SYNEVO_DEP) values ('OLD', '旧')");
+            var scenario = Scenario("dept-subject-import");
+            scenario["actions"][0]["CustomEvents"]["eventArgs"]["NewValue"][0]["ServerFileName"] = "bad-amount.xlsx";
+
+            Assert.ThrowsAny<Exception>(() => Run(scenario));
+            Assert.Equal("OLD", Assert.Single(Query("select FID from SYNEVO_T_BMKMDYB"))["FID"]);
         }
 
         [Fact]

@@ -69,11 +69,12 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             // header cells exactly.
             dtexcel = ds.Tables["Sheet1"];
             List<SqlObject> list = new List<SqlObject>();
-            // The loop starts at 1, so the first data row of the table is never imported.
-            for (int i = 1; i < dtexcel.Rows.Count; i++)
+            // The header row already gives the column names, so row 0 is the first data row.
+            for (int i = 0; i < dtexcel.Rows.Count; i++)
             {
                 string sql1 = "delete from SYNEVO_T_BMKMDYB";
-                DBUtils.Execute(Context, sql1);
+                // The delete leads the same batch as the inserts, so a failed insert keeps the old rows.
+                if (list.Count == 0) list.Add(new SqlObject(sql1, new List<SqlParam>()));
                 // Rows whose first cell is empty are skipped, so blank trailing rows add nothing.
                 if (dtexcel.Rows[i][0].ToString() != "")
                 {
@@ -149,8 +150,8 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                 
             }
 
-            // Nothing is written until this batch runs, so a failure while reading rows leaves the
-            // inserts unsent.
+            // Nothing is written until this batch runs, so a failure while reading rows or writing
+            // one of them leaves the table as it was.
             DBUtils.ExecuteBatch(Context, list);
             View.ShowMessage("上传完成");
 
