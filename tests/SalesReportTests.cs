@@ -37,6 +37,8 @@ namespace Tests
         [Fact]
         public void DeliverySummaryAddsCustomerAndItemIds()
         {
+            Execute("insert into T_SAL_OUTSTOCK values (3, 'XSCK003', 7, 1)");
+            Execute("insert into T_SAL_OUTSTOCKENTRY values (501, 3, 1, 11, 'PL1', 'PO-1'), (502, 3, 2, 11, 'PL1', 'PO-1')");
             var result = Run("outstock-summary");
 
             var row = Row(result, "FSALERID", 7);
