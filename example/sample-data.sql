@@ -22,7 +22,7 @@ insert into T_SAL_ORDERENTRY values (101, 1, 1, 11, 'PL1'), (201, 2, 1, 12, 'PL2
 insert into T_SAL_OUTSTOCK values (1, 'XSCK001', 7, 1), (2, 'XSCK002', 8, 2);
 insert into T_SAL_OUTSTOCKENTRY values (301, 1, 1, 11, 'PL1', 'PO-1'), (401, 2, 1, 12, 'PL2', 'PO-2');
 
--- Accounts in a flex item group named like 项目, flex details (department, project), vouchers of 2024 periods 1-3.
+-- Accounts in a flex item group named like 项目, flex details (department, project), vouchers of 2024 periods 1-3 (the income of period 2 on the credit side).
 insert into T_BD_FLEXITEMGROUP_L values (1, '部门+项目');
 insert into T_BD_ACCOUNT values (6601, '6601', 1), (6602, '6602', 1), (6001, '6001', 1), (128766, '5301.01', 1), (128849, '5301.02', 1);
 insert into T_BD_ACCOUNT_L values (6601, '差旅费', '研发费用_差旅费'), (6602, '办公费', '管理费用_办公费'), (6001, '主营业务收入', '主营业务收入'),
@@ -30,9 +30,9 @@ insert into T_BD_ACCOUNT_L values (6601, '差旅费', '研发费用_差旅费'),
 insert into T_BD_FLEXITEMDETAILV (FID, FFLEX5, FF100003) values (1001, 100137, 2), (1002, 100128, 3), (1003, 100137, 1);
 insert into T_BD_CURRENCY_L values (1, '人民币');
 insert into T_GL_VOUCHER values (1, '2024-01-15', 2024, 1, '记'), (2, '2024-02-10', 2024, 2, '记'), (3, '2024-03-05', 2024, 3, '记');
-insert into T_GL_VOUCHERENTRY (FVOUCHERID, FACCOUNTID, FDETAILID, FCURRENCYID, FDEBIT) values
-  (1, 6601, 1001, 1, 100), (1, 6602, 1002, 1, 50), (1, 128766, 1003, 1, 1000),
-  (2, 6601, 1002, 1, 30), (2, 6001, 1001, 1, 200), (2, 128849, 1003, 1, 300), (3, 6602, 1001, 1, 20);
+insert into T_GL_VOUCHERENTRY (FVOUCHERID, FACCOUNTID, FDETAILID, FCURRENCYID, FDEBIT, FCREDIT) values
+  (1, 6601, 1001, 1, 100, 0), (1, 6602, 1002, 1, 50, 0), (1, 128766, 1003, 1, 1000, 0),
+  (2, 6601, 1002, 1, 30, 0), (2, 6001, 1001, 1, 0, 200), (2, 128849, 1003, 1, 300, 0), (3, 6602, 1001, 1, 20, 0);
 -- What the account balance report stores for 2024 periods 1-3 when opened with Flag.
 insert into SYNEVO_t_KMYESJ values ('K1', 2024, 2024, 1, 3, 1003, '人民币', 1000, 128766), ('K2', 2024, 2024, 1, 3, 1003, '人民币', 300, 128849);
 

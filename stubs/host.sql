@@ -4,7 +4,8 @@ create function isnull(a anycompatible, b anycompatible) returns anycompatible l
 create function newid() returns text language sql as 'select gen_random_uuid()::text';
 
 create table T_GL_VOUCHER (FVOUCHERID int primary key, FDATE date, FYEAR int, FPERIOD int, FVOUCHERGROUPNO varchar(30));
-create table T_GL_VOUCHERENTRY (FENTRYID serial primary key, FVOUCHERID int, FACCOUNTID int, FDETAILID int, FCURRENCYID int, FDEBIT numeric(23,10));
+create table T_GL_VOUCHERENTRY (FENTRYID serial primary key, FVOUCHERID int, FACCOUNTID int, FDETAILID int, FCURRENCYID int, FDEBIT numeric(23,10),
+  FCREDIT numeric(23,10));
 create table T_BD_CURRENCY_L (FCURRENCYID int, FNAME varchar(80));
 create table T_BD_ACCOUNT (FACCTID int primary key, FNUMBER varchar(80), FITEMDETAILID int);
 create table T_BD_ACCOUNT_L (FACCTID int, FNAME varchar(255), FFULLNAME varchar(255));

@@ -54,7 +54,7 @@ namespace Tests
 
             Assert.Equal(5, result.Report.Data.Rows.Count);
             var row = Row(result, "202401", "P001");
-            Assert.Equal(("P001", 100m, 100m, 320m), (row["项目编号"], row["差旅费"], row["总金额"], row["FDEBIT"]));
+            Assert.Equal(("P001", 100m, 100m, 120m), (row["项目编号"], row["差旅费"], row["总金额"], row["FDEBIT"]));
             var income = Row(result, "202402", "P001");
             Assert.Equal((200m, 0m), (income["主营业务收入"], income["总金额"]));
         }

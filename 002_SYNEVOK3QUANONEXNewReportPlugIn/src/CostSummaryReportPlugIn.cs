@@ -106,9 +106,8 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
 
 
 
-            // Removes the trailing "+" from the last term. With zero lookup rows fFormulaChange is
-            // empty, Substring(0, -1) throws, and the report cannot be built.
-            fFormulaChange = "," + fFormulaChange.Substring(0, fFormulaChange.Length - 1) + "as 总金额";
+            // A closing 0 takes the last term's trailing "+", so with zero lookup rows the total is 0.
+            fFormulaChange = "," + fFormulaChange + "0 as 总金额";
             stringBuilder.Append(fFormulaChange);
             stringBuilder.Append($" from (select convert(varchar(6), FDATE, 112) 月份, h.F_PJXX_TEXT 产品线, h.FNUMBER 项目编号, FPERIOD ");
             for (int i = 0; i < KMLB.Rows.Count; i++)
@@ -119,11 +118,11 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                 stringBuilder.Append(te);
             }
 
-            // Every category, including the income ones, takes FDEBIT only; credits are never
-            // read. Rows are kept only where the flex item group name contains "项目" and the
-            // account is in one of the listed expense or business groups.
+            // The cost and expense categories take FDEBIT; the two income ones take FCREDIT, the
+            // side income is posted on. Rows are kept only where the flex item group name contains
+            // "项目" and the account is in one of the listed expense or business groups.
             string te0 = @",case  when e.FFULLNAME  like  '%主营业务成本%' then FDEBIT end as  主营业务成本,case  when e.FFULLNAME like '%其他业务支出%' then FDEBIT end as  其他业务支出
-                              ,case  when e.FFULLNAME  like  '%主营业务收入%' then FDEBIT end as  主营业务收入,case  when e.FFULLNAME like '%其他业务收入%' then FDEBIT end as  其他业务收入
+                              ,case  when e.FFULLNAME  like  '%主营业务收入%' then FCREDIT end as  主营业务收入,case  when e.FFULLNAME like '%其他业务收入%' then FCREDIT end as  其他业务收入
                                         from T_GL_VOUCHER a left join T_GL_VOUCHERENTRY b 
 										on a.FVOUCHERID=b.FVOUCHERID left join T_BD_ACCOUNT c on b.FACCOUNTID=c.FACCTID --凭证关联科目 
 										left join T_BD_ACCOUNT_L e on c.FACCTID=e.FACCTID left join T_BD_FLEXITEMDETAILV f on b.FDETAILID=f.FID 
