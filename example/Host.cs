@@ -125,7 +125,7 @@ namespace Example
         }
 
         /// <summary>A JSON object becomes a DynamicObject (or a dictionary), an array a DynamicObjectCollection.</summary>
-        private static object ToValue(JToken token, bool asDictionary = false)
+        public static object ToValue(JToken token, bool asDictionary = false)
         {
             switch (token)
             {

@@ -1,7 +1,10 @@
 using System.Data;
 using System.Linq;
+using Example;
 using Kingdee.BOS.Core.Report;
+using Kingdee.BOS.Orm.DataEntity;
 using Newtonsoft.Json.Linq;
+using SYNEVO.K3.QUANONEX.NewReportPlugIn;
 using Xunit;
 
 namespace Tests
@@ -45,6 +48,20 @@ namespace Tests
 
             Assert.Contains("差旅费", headers);
             Assert.DoesNotContain("办公费", headers);
+        }
+
+        [Fact]
+        public void DetailsRefreshedWithTheChoiceClearedShowEveryCategoryAgain()
+        {
+            var report = new CostDetailsReportPlugIn();
+            var filter = (JObject)Scenario("cost-details")["filter"];
+            var chosen = (JObject)filter.DeepClone();
+            chosen["F_SYNEVO_KEMU"] = Scenario("cost-summary")["filter"]["F_SYNEVO_KEMU"];
+            report.ShowReport(new RptParams((DynamicObject)Host.ToValue(chosen), null));
+
+            var headers = report.ShowReport(new RptParams((DynamicObject)Host.ToValue(filter), null)).Header.Children.Select(h => h.Key);
+
+            Assert.Contains("办公费", headers);
         }
 
         [Fact]

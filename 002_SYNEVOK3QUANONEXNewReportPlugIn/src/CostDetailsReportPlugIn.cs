@@ -79,6 +79,8 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             var month1 = filter1["F_SYNEVO_Combo1"].ToString();
             var period = filter1["F_SYNEVO_Combo2"].ToString();
             var period1 = filter1["F_SYNEVO_Combo21"].ToString();
+            // Each run starts from no choice, so a refresh with the choice cleared shows every category.
+            Type = null;
             if (keyMu.Count != 0)
             {
                 DynamicObject kemu = null;
