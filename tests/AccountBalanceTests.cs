@@ -62,12 +62,26 @@ namespace Tests
             var view = Run(scenario).View;
             Assert.Empty(view.Messages);
             Assert.DoesNotContain("cancelled", Output);
+
+            Execute("update SYNEVO_t_KMYESJ set F_SYNEVO_STARTYEAR = 2023, F_SYNEVO_STARTMONTH = 11, F_SYNEVO_ENDMONTH = 2");
+            scenario["model"]["F_SYNEVO_YM"] = "202401";
+            Assert.Empty(Run(scenario).View.Messages);
+        }
+
+        [Fact]
+        public void OtherButtonsPassWithThePeriodEmpty()
+        {
+            var scenario = Scenario("account-filter");
+            scenario["model"] = new JObject();
+            scenario["actions"] = new JArray(new JObject { ["ButtonClick"] = "FBTNCANCEL" });
+
+            Assert.Empty(Run(scenario).View.Messages);
         }
 
         [Fact]
         public void ClearDeletesOnlyTheRowsCoveringThePeriod()
         {
-            Execute("insert into SYNEVO_t_KMYESJ(FID, F_SYNEVO_STARTYEAR, F_SYNEVO_ENDYEAR, F_SYNEVO_STARTMONTH, F_SYNEVO_ENDMONTH) values ('K3', 2023, 2023, 1, 3)");
+            Execute("insert into SYNEVO_t_KMYESJ(FID, F_SYNEVO_STARTYEAR, F_SYNEVO_ENDYEAR, F_SYNEVO_STARTMONTH, F_SYNEVO_ENDMONTH) values ('K3', 2023, 2023, 1, 3), ('K4', 2023, 2024, 11, 2)");
             var scenario = Scenario("account-filter");
             scenario["model"]["F_SYNEVO_YM"] = "202402";
             scenario["actions"] = new JArray(scenario["actions"][3]);

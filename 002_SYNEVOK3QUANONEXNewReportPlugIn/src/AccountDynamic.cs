@@ -37,18 +37,19 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         public override void ButtonClick(ButtonClickEventArgs e)
         {
             base.ButtonClick(e);
+            // Only the OK and clear buttons read the period; any other button is left alone.
+            if (!e.Key.Equals("FBTNOK") && !e.Key.Equals("F_SYNEVO_BUTTON")) return;
 
-            // F_SYNEVO_YM must be in yyyyMM form. Any other text makes ParseExact throw before
-            // the button key is checked, so the clear button fails too.
+            // For these two buttons F_SYNEVO_YM must be in yyyyMM form. An empty field or any other
+            // text throws here, so the clear button fails too.
             var year = this.View.Model.GetValue("F_SYNEVO_YM").ToString();
             var iniYear = int.Parse(DateTime.ParseExact(year, "yyyyMM", CultureInfo.InvariantCulture).Year.ToString());
             var iniMonth = int.Parse(DateTime.ParseExact(year, "yyyyMM", CultureInfo.InvariantCulture).Month.ToString());
             if (e.Key.Equals("FBTNOK"))
             {
-                // Year and month are tested separately: a stored row matches when the year lies
-                // within its start and end years and the month lies within its start and end
-                // months.
-                string search = String.Format("select * from SYNEVO_t_KMYESJ where {0} between F_SYNEVO_STARTYEAR and F_SYNEVO_ENDYEAR and {1} between F_SYNEVO_STARTMONTH and F_SYNEVO_ENDMONTH", iniYear,iniMonth);
+                // Year and month are tested together as yyyyMM: a stored row matches when the
+                // period lies within its start and end periods, also across a year end.
+                string search = String.Format("select * from SYNEVO_t_KMYESJ where {0}*100+{1} between F_SYNEVO_STARTYEAR*100+F_SYNEVO_STARTMONTH and F_SYNEVO_ENDYEAR*100+F_SYNEVO_ENDMONTH", iniYear,iniMonth);
                 DataTable dataTable = DBUtils.ExecuteDataSet(this.Context, search).Tables[0];
                 // The click is cancelled only when nothing is stored; otherwise the OK proceeds
                 // normally.
@@ -85,7 +86,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             {
                 // Uses the same year and month rule as the query, so it removes every stored range
                 // that covers that period.
-                string sql = String.Format("delete from SYNEVO_t_KMYESJ where {0} between F_SYNEVO_STARTYEAR and F_SYNEVO_ENDYEAR and {1} between F_SYNEVO_STARTMONTH and F_SYNEVO_ENDMONTH", iniYear, iniMonth);
+                string sql = String.Format("delete from SYNEVO_t_KMYESJ where {0}*100+{1} between F_SYNEVO_STARTYEAR*100+F_SYNEVO_STARTMONTH and F_SYNEVO_ENDYEAR*100+F_SYNEVO_ENDMONTH", iniYear, iniMonth);
                 DBUtils.Execute(this.Context, sql);
                 this.View.ShowMessage("清空数据成功", MessageBoxType.Notice);
             }
