@@ -21,6 +21,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ApportionPutsEachSubjectInItsOwnColumnAlsoForARangeAcrossAYearEnd()
+        {
+            Execute("insert into T_BD_ACCOUNT_L values (128861, '差旅费', '研发费用_差旅费'), (128998, '出差补助', '研发费用_差旅费_出差补助'), " +
+                "(128870, '福利费', '研发费用_福利费'), (128999, '公司活动', '研发费用_人工成本_福利费_公司活动')");
+            Execute("insert into SYNEVO_t_KMYESJ values ('K3', 2023, 2024, 11, 2, 1003, '人民币', 70, 128861), ('K4', 2023, 2024, 11, 2, 1003, '人民币', 5, 128998), " +
+                "('K5', 2023, 2024, 11, 2, 1003, '人民币', 40, 128870), ('K6', 2023, 2024, 11, 2, 1003, '人民币', 6, 128999)");
+
+            var row = Row(Run("department-apportion"), "部门", "NPI");
+
+            Assert.Equal((70m, 5m, 40m, 6m), (row["F_SYNEVO_CL"], row["F_SYNEVO_CC"], row["F_SYNEVO_FL"], row["F_SYNEVO_GSHD"]));
+            Assert.Equal(5m, Assert.Single(Query("select F_SYNEVO_CC from SYNEVO_t_GBMFYHZMX"))[0]);
+        }
+
+        [Fact]
         public void ApportionDepartmentAndSubjectChoicesNarrowRowsAndColumns()
         {
             var scenario = Scenario("department-apportion");

@@ -39,11 +39,11 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         /// </summary>
         private string[] Type = null;
         /// <summary>
-        /// These are static, so every instance of the report shares them. They hold the month and
-        /// year parsed by the most recent build and are pasted as literals into the SQL text below.
+        /// They hold the month and year parsed by this instance's build and are pasted as literals
+        /// into the SQL text below.
         /// </summary>
-        public static string Month = "";
-        public static string Year = "";
+        public string Month = "";
+        public string Year = "";
         public override void Initialize()
         {
             base.Initialize();
@@ -104,10 +104,10 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
 							,case a.F_SYNEVO_KM when 128902 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_社保费_生育保险费,case a.F_SYNEVO_KM when 128900 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_社保费_失业保险费
 							,case a.F_SYNEVO_KM when 128898 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_社保费_养老保险费,case a.F_SYNEVO_KM when 128899 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_社保费_医疗保险费
 							,case a.F_SYNEVO_KM when 128868 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_住房公积金,case a.F_SYNEVO_KM when 128861 then  F_SYNEVO_AMOUNT end as 研发费用_差旅费
-							,case a.F_SYNEVO_KM when 128861 then  F_SYNEVO_AMOUNT end as 研发费用_差旅费_出差补助,case a.F_SYNEVO_KM when 128741 then  F_SYNEVO_AMOUNT end as 研发费用_低值易耗品
+							,case when a.F_SYNEVO_KM in (select FACCTID from T_BD_ACCOUNT_L where FFULLNAME='研发费用_差旅费_出差补助') then  F_SYNEVO_AMOUNT end as 研发费用_差旅费_出差补助,case a.F_SYNEVO_KM when 128741 then  F_SYNEVO_AMOUNT end as 研发费用_低值易耗品
 							,case a.F_SYNEVO_KM when 128735 then  F_SYNEVO_AMOUNT end as 研发费用_电信费,case a.F_SYNEVO_KM when 128865 then  F_SYNEVO_AMOUNT end as 研发费用_其他服务费_维修服务费
 							,case a.F_SYNEVO_KM when 128736 then  F_SYNEVO_AMOUNT end as 研发费用_招待费,case a.F_SYNEVO_KM when 128740 then  F_SYNEVO_AMOUNT end as 研发费用_邮递费
-							,case a.F_SYNEVO_KM when 128738 then  F_SYNEVO_AMOUNT end as 研发费用_研发材料费,case a.F_SYNEVO_KM when 128870 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_福利费_公司活动,case a.F_SYNEVO_KM when 272503 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_福利费_部门活动 
+							,case a.F_SYNEVO_KM when 128738 then  F_SYNEVO_AMOUNT end as 研发费用_研发材料费,case when a.F_SYNEVO_KM in (select FACCTID from T_BD_ACCOUNT_L where FFULLNAME='研发费用_人工成本_福利费_公司活动') then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_福利费_公司活动,case a.F_SYNEVO_KM when 272503 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_福利费_部门活动 
 							From SYNEVO_t_KMYESJ a
                                   left join T_BD_FLEXITEMDETAILV c on a.F_SYNEVO_HSWD=c.FID
                             left join T_BD_DEPARTMENT d on c.FFLEX5=d.FDEPTID
@@ -115,7 +115,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                             left join T_BAS_PREBDONE f on f.FID=c.FF100003
                             where 
                              a.F_SYNEVO_HSWD!=0
-                            and " + Year + " between F_SYNEVO_STARTYEAR and F_SYNEVO_ENDYEAR and " + Month + @" between F_SYNEVO_STARTMONTH and F_SYNEVO_ENDMONTH
+                            and " + Year + "*100+" + Month + @" between F_SYNEVO_STARTYEAR*100+F_SYNEVO_STARTMONTH and F_SYNEVO_ENDYEAR*100+F_SYNEVO_ENDMONTH
                             )T
                             group by 部门编码,部门,FPERIOD,FYEAR,FDEPTID,FNUMBER )T  ";
             string sqlWhere = "";
@@ -143,7 +143,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
 							,case a.F_SYNEVO_KM when 128902 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_社保费_生育保险费,case a.F_SYNEVO_KM when 128900 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_社保费_失业保险费
 							,case a.F_SYNEVO_KM when 128898 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_社保费_养老保险费,case a.F_SYNEVO_KM when 128899 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_社保费_医疗保险费
 							,case a.F_SYNEVO_KM when 128868 then  F_SYNEVO_AMOUNT end as 研发费用_人工成本_住房公积金,case a.F_SYNEVO_KM when 128861 then  F_SYNEVO_AMOUNT end as 研发费用_差旅费
-							,case a.F_SYNEVO_KM when 128861 then  F_SYNEVO_AMOUNT end as 研发费用_差旅费_出差补助,case a.F_SYNEVO_KM when 128741 then  F_SYNEVO_AMOUNT end as 研发费用_低值易耗品
+							,case when a.F_SYNEVO_KM in (select FACCTID from T_BD_ACCOUNT_L where FFULLNAME='研发费用_差旅费_出差补助') then  F_SYNEVO_AMOUNT end as 研发费用_差旅费_出差补助,case a.F_SYNEVO_KM when 128741 then  F_SYNEVO_AMOUNT end as 研发费用_低值易耗品
 							,case a.F_SYNEVO_KM when 128735 then  F_SYNEVO_AMOUNT end as 研发费用_电信费,case a.F_SYNEVO_KM when 128865 then  F_SYNEVO_AMOUNT end as 研发费用_其他服务费_维修服务费
 							,case a.F_SYNEVO_KM when 128736 then  F_SYNEVO_AMOUNT end as 研发费用_招待费,case a.F_SYNEVO_KM when 128740 then  F_SYNEVO_AMOUNT end as 研发费用_邮递费
 							,case a.F_SYNEVO_KM when 128738 then  F_SYNEVO_AMOUNT end as 研发费用_研发材料费
@@ -154,7 +154,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                             left join T_BAS_PREBDONE f on f.FID=c.FF100003
                             where 
                              a.F_SYNEVO_HSWD!=0
-                            and " + Year + " between F_SYNEVO_STARTYEAR and F_SYNEVO_ENDYEAR and " + Month + @" between F_SYNEVO_STARTMONTH and F_SYNEVO_ENDMONTH
+                            and " + Year + "*100+" + Month + @" between F_SYNEVO_STARTYEAR*100+F_SYNEVO_STARTMONTH and F_SYNEVO_ENDYEAR*100+F_SYNEVO_ENDMONTH
                             )T
                             group by 部门编码,部门,FPERIOD,FYEAR,FDEPTID,FNUMBER )T";
             // The chosen month is rewritten from scratch. All rows for this period and year are
@@ -165,10 +165,9 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             List<SqlObject> ls = new List<SqlObject>();
             // Each inner row puts its F_SYNEVO_AMOUNT into exactly one column, chosen by the
             // subject ID in F_SYNEVO_KM; the other columns stay null. SUM skips those nulls, and
-            // isnull turns a column with no matching rows into 0. Rows are kept when the year
-            // falls in the start-to-end year range and the month falls in the start-to-end month
-            // range; each range is checked on its own. Rows with F_SYNEVO_HSWD equal to 0 are
-            // left out.
+            // isnull turns a column with no matching rows into 0. Rows are kept when the year and
+            // month, taken together as yyyyMM, fall in the start-to-end range, also across a year
+            // end. Rows with F_SYNEVO_HSWD equal to 0 are left out.
             DataTable dt = DBUtils.ExecuteDataSet(this.Context, sqlWhere).Tables[0];
             foreach (DataRow dr in dt.Rows)
             {
@@ -233,9 +232,9 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                 }
                 else
                 {
-                    // The T.部门='1' seed term lets every chosen department be appended as a plain
-                    // "or" term, with no special case for the first one.
-                    sql = sql + " where (T.部门='1'";
+                    // The 1=0 seed term, which matches nothing, lets every chosen department be
+                    // appended as a plain "or" term, with no special case for the first one.
+                    sql = sql + " where (1=0";
                     foreach (DynamicObject DynamicObject2 in DynamicObjectCollection2)
                     {
                         DynamicObject d = DynamicObject2[2] as DynamicObject;

@@ -254,9 +254,9 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                 }
                 else
                 {
-                    // The seed comparison lets every selected number be appended with " or ". It
-                    // also matches a project whose number is '1'.
-                    sql += @" and (T.FNUMBER='1'";
+                    // The seed comparison, which matches nothing, lets every selected number be
+                    // appended with " or ".
+                    sql += @" and (1=0";
                     foreach (DynamicObject item in number)
                     {
                         DynamicObject temp = item[2] as DynamicObject;
