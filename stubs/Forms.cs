@@ -126,6 +126,8 @@ namespace Kingdee.BOS.Core.DynamicForm
 
         public void CreateNewEntryRow(string entityKey) => EntryRows.Add(new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase));
 
+        public int GetEntryRowCount(string entityKey) => EntryRows.Count;
+
         public void ClearNoDataRow() => EntryRows.RemoveAll(row => row.Values.All(value => string.IsNullOrEmpty(value?.ToString())));
 
         private void RaiseDataChanged(string key, int row)

@@ -86,11 +86,13 @@ namespace Tests
         [Fact]
         public void WorktimeSumFillsEntryRowsAndTheCostTypeOfEachWorkCentre()
         {
+            Execute("insert into SYNEVO_T_WorkAssignmentEntry (FDATE, FPRODUCTNUMBER, FPROJECTNUMBER, FLENDINGDEPARTMENT, FENGINEER, FMANHOUR, " +
+                "F_SYNEVO_WORKCONTAINER, F_SYNEVO_DEPARTMENT) values ('2024-03-05', 'FG-1', 'P001', '', '张三', 2, 'WC1', '装配')");
             var model = Run("worktime-summary").View.Model;
 
             Assert.Equal(2, model.EntryRows.Count);
             var assembly = model.EntryRows.Single(row => (string)row["F_SYNEVO_FNumber"] == "FG-1");
-            Assert.Equal(("3.0000000000", "直接人工"), (assembly["F_SYNEVO_WORKTIME"], assembly["F_SYNEVO_CostType"]));
+            Assert.Equal(("5.0000000000", "直接人工"), (assembly["F_SYNEVO_WORKTIME"], assembly["F_SYNEVO_CostType"]));
             var test = model.EntryRows.Single(row => (string)row["F_SYNEVO_FNumber"] == "FG-2");
             Assert.Equal(("李四", null), (test["F_SYNEVO_FName"], test["F_SYNEVO_CostType"]));
         }

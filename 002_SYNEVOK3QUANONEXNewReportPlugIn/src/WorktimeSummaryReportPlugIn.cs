@@ -40,10 +40,10 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                      sql = @"/*dialect*/
                                             select FPRODUCTNUMBER,FPROJECTNUMBER,FLENDINGDEPARTMENT,FENGINEER,sum(FMANHOUR) FMANHOUR,F_SYNEVO_WORKCONTAINER,F_SYNEVO_DEPARTMENT,F_SYNEVO_TYPE from SYNEVO_T_WorkAssignmentEntry
                                             left join SYNEVO_t_CONTRAST b on SYNEVO_T_WorkAssignmentEntry.F_SYNEVO_WORKCONTAINER=b.F_SYNEVO_ASSISTANT
-	                                        where FDATE=@FDate group by FPRODUCTNUMBER,FPROJECTNUMBER,FLENDINGDEPARTMENT,FENGINEER,FMANHOUR,F_SYNEVO_WORKCONTAINER,F_SYNEVO_DEPARTMENT,F_SYNEVO_TYPE";
-                    // Counts the new entry rows so each value goes to the row just created; this
-                    // assumes the entity starts with no rows.
-                    int i = 0;
+	                                        where FDATE=@FDate group by FPRODUCTNUMBER,FPROJECTNUMBER,FLENDINGDEPARTMENT,FENGINEER,F_SYNEVO_WORKCONTAINER,F_SYNEVO_DEPARTMENT,F_SYNEVO_TYPE";
+                    // Counts on from the rows the entity already holds, so each value goes to the row
+                    // just created.
+                    int i = View.Model.GetEntryRowCount("FEntity");
 
                     // The date is passed as a string, so its format must match what FDATE compares
                     // against.
@@ -82,10 +82,9 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             // summary.
             if (e.Field.Key.Equals("F_SYNEVO_WOEKCONTAINER"))
             {
-              if(View.Model.GetValue("F_SYNEVO_WOEKCONTAINER")!=null)
+              if(View.Model.GetValue("F_SYNEVO_WOEKCONTAINER", e.Row)!=null)
                 {
-                    // Reads the value on e.Row; the null check above reads the field without a row
-                    // index.
+                    // Reads the value on e.Row, the row that changed.
                     string id = ((View.Model.GetValue("F_SYNEVO_WOEKCONTAINER", e.Row) as DynamicObject)["Id"]).ToString();
 
                     string selectSql = "select F_SYNEVO_TYPE from SYNEVO_t_CONTRAST where F_SYNEVO_ASSISTANT=@Id";
