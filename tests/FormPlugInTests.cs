@@ -77,8 +77,8 @@ namespace Tests
 
             var model = Run(scenario).View.Model;
 
-            string lastMonth = (DateTime.Now.Month - 1).ToString();
-            Assert.Equal(DateTime.Now.Year.ToString(), model.GetValue("F_SYNEVO_Combo11"));
+            string lastMonth = DateTime.Now.AddMonths(-1).Month.ToString();
+            Assert.Equal(DateTime.Now.AddMonths(-1).Year.ToString(), model.GetValue("F_SYNEVO_Combo11"));
             Assert.Equal(new object[] { lastMonth, lastMonth, lastMonth },
                 new[] { "F_SYNEVO_Combo2", "F_SYNEVO_Combo", "F_SYNEVO_Combo21" }.Select(key => model.GetValue(key)));
         }

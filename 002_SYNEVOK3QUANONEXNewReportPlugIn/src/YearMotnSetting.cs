@@ -11,14 +11,15 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
     public class YearMotnSetting : AbstractListPlugIn
     {
         /// <summary>
-        /// Defaults the filters to the current year and the previous month number before binding.
+        /// Defaults the filters to the year and month number of the previous month before binding
+        /// (in January, December of the year before).
         /// </summary>
         public override void BeforeBindData(EventArgs e)
         {
-            View.Model.SetValue("F_SYNEVO_Combo11", DateTime.Now.Year.ToString());
-            View.Model.SetValue("F_SYNEVO_Combo2", (DateTime.Now.Month - 1).ToString());
-            View.Model.SetValue("F_SYNEVO_Combo", (DateTime.Now.Month - 1).ToString());
-            View.Model.SetValue("F_SYNEVO_Combo21", (DateTime.Now.Month - 1).ToString());
+            View.Model.SetValue("F_SYNEVO_Combo11", DateTime.Now.AddMonths(-1).Year.ToString());
+            View.Model.SetValue("F_SYNEVO_Combo2", DateTime.Now.AddMonths(-1).Month.ToString());
+            View.Model.SetValue("F_SYNEVO_Combo", DateTime.Now.AddMonths(-1).Month.ToString());
+            View.Model.SetValue("F_SYNEVO_Combo21", DateTime.Now.AddMonths(-1).Month.ToString());
             base.BeforeBindData(e);
         }
     }
