@@ -1,3 +1,4 @@
+using Kingdee.BOS;
 using Xunit;
 
 namespace Tests
@@ -13,6 +14,17 @@ namespace Tests
             Assert.Single(log);
             Assert.Equal("提交成功", log[0]["FDESCRIPTION"]);
             Assert.Equal("项目工时", log[0]["FOPERATENAME"]);
+        }
+
+        [Fact]
+        public void LogsInAsTheConfiguredUser()
+        {
+            var login = KDConfiguration.Current.CommonConfiguration.AppSettings.Settings["login"];
+            string configured = login.Value;
+            login.Value = "";
+            try { Run("schedule"); } finally { login.Value = configured; }
+
+            Assert.Empty(Query("select * from T_BAS_OPERATELOG"));
         }
 
         [Fact]

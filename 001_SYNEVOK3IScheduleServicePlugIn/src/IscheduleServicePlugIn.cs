@@ -83,7 +83,7 @@ namespace SYNEVO.K3.IScheduleServicePlugIn
                 string Idss = JsonConvert.SerializeObject(Ids.ToString());
                 string submitid = Ids.ToString();
                 K3CloudApiClient api = new K3CloudApiClient(url);
-                string result = api.ValidateLogin(dbid, "Administrator", pwd, 2052);
+                string result = api.ValidateLogin(dbid, login, pwd, 2052);
                 JObject jsonObj = JObject.Parse(result);
                 // Only login result type 1 proceeds; any other value ends the run silently without
                 // a log entry.
