@@ -23,6 +23,8 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
         public override void BuilderReportSqlAndTempTable(IRptParams filter, string tableName)
         {
             IDBService service = ServiceHelper.GetService<IDBService>();
+            // A re-query first deletes the temp table of the query before it.
+            if (TempTableName != null) service.DeleteTemporaryTableName(this.Context, TempTableName);
             //创建临时表
             TempTableName = service.CreateTemporaryTableName(this.Context, 1);
             string SqlTable = TempTableName[0];
@@ -50,6 +52,7 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
             // delete.
             if (TempTableName == null || TempTableName.Length == 0)
             {
+                base.CloseReport();
                 return;
             }
             IDBService service = ServiceHelper.GetService<IDBService>();

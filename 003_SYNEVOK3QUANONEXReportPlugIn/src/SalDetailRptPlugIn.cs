@@ -25,6 +25,8 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
             // Base rows go into our own temp table first. They are then copied with the added
             // columns into tableName, which the framework reads.
             IDBService service = ServiceHelper.GetService<IDBService>();
+            // A re-query first deletes the temp table of the query before it.
+            if (TempTableName != null) service.DeleteTemporaryTableName(this.Context, TempTableName);
             //创建临时表
             TempTableName = service.CreateTemporaryTableName(this.Context, 1);
             string SqlTable = TempTableName[0];
@@ -50,6 +52,7 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
             // skips the delete otherwise.
             if (TempTableName == null || TempTableName.Length == 0)
             {
+                base.CloseReport();
                 return;
             }
             IDBService service = ServiceHelper.GetService<IDBService>();

@@ -24,6 +24,8 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
         {
             // Base output goes to our own temp table, and tableName gets the extended copy.
             IDBService service = ServiceHelper.GetService<IDBService>();
+            // A re-query first deletes the temp table of the query before it.
+            if (TempTableName != null) service.DeleteTemporaryTableName(this.Context, TempTableName);
             //创建临时表
             TempTableName = service.CreateTemporaryTableName(this.Context, 1);
             string SqlTable = TempTableName[0];
@@ -49,6 +51,7 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
             // This guard skips the delete when the build step never created the temp table.
             if (TempTableName == null || TempTableName.Length == 0)
             {
+                base.CloseReport();
                 return;
             }
             IDBService service = ServiceHelper.GetService<IDBService>();
