@@ -16,10 +16,11 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         /// </summary>
         public override void BeforeBindData(EventArgs e)
         {
-            View.Model.SetValue("F_SYNEVO_Combo11", DateTime.Now.AddMonths(-1).Year.ToString());
-            View.Model.SetValue("F_SYNEVO_Combo2", DateTime.Now.AddMonths(-1).Month.ToString());
-            View.Model.SetValue("F_SYNEVO_Combo", DateTime.Now.AddMonths(-1).Month.ToString());
-            View.Model.SetValue("F_SYNEVO_Combo21", DateTime.Now.AddMonths(-1).Month.ToString());
+            DateTime lastMonth = DateTime.Now.AddMonths(-1);
+            View.Model.SetValue("F_SYNEVO_Combo11", lastMonth.Year.ToString());
+            View.Model.SetValue("F_SYNEVO_Combo2", lastMonth.Month.ToString());
+            View.Model.SetValue("F_SYNEVO_Combo", lastMonth.Month.ToString());
+            View.Model.SetValue("F_SYNEVO_Combo21", lastMonth.Month.ToString());
             base.BeforeBindData(e);
         }
     }
