@@ -23,7 +23,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
     public class DynamicFormPlugIn : AbstractDynamicFormPlugIn
     {
         /// <summary>
-        /// Holds the last sheet read, set by IsNotNull and read again by Impoort.
+        /// Holds the last sheet read, set by IsNotNull and read again by Import.
         /// </summary>
         private DataTable dtexcel;
         /// <summary>
@@ -43,8 +43,8 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
 
                 if (IsNotNull())
                 {
-                    Impoort();
-                    // Impoort also shows its own message, so the user sees two messages after a
+                    Import();
+                    // Import also shows its own message, so the user sees two messages after a
                     // successful import.
                     View.ShowMessage("导入完成");
                 }
@@ -60,11 +60,10 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         /// Reads the workbook again from _filePath and queues one insert per row whose first column
         /// is not empty, then runs them all in a single batch.
         /// </summary>
-        private void Impoort()
+        private void Import()
         {
             ExcelOperation excelOperation = new ExcelOperation();
-            DataSet ds = null;
-            ds = excelOperation.ReadFromFile(_filePath);
+            DataSet ds = excelOperation.ReadFromFile(_filePath);
             // Only the sheet named "Sheet1" is read; the column names used below must match its
             // header cells exactly.
             dtexcel = ds.Tables["Sheet1"];
@@ -103,9 +102,9 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
 
                     string f_SYNEVO_gs = dtexcel.Rows[i]["工伤保险费"].ToString();
 
-                    string f_SYNEVO_syb = dtexcel.Rows[i]["生育保险费"].ToString();
+                    string f_SYNEVO_sy = dtexcel.Rows[i]["生育保险费"].ToString();
 
-                    string f_SYNEVO_sy = dtexcel.Rows[i]["失业保险费"].ToString();
+                    string f_SYNEVO_sybx = dtexcel.Rows[i]["失业保险费"].ToString();
 
                     string f_SYNEVO_ylb = dtexcel.Rows[i]["医疗保险费"].ToString();
 
@@ -134,8 +133,8 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                         ,@p17,@p18,@p19,@p20,@p21,@p22,@p23,@p24,@p25,@p26,@p27)";
                     // The order of this array fixes which parameter each value binds to; @pN takes
                     // values[N].
-                    string[] values = { DepName, DepNumber, Leibei, JieDai, f_SYNEVO_fw, f_SYNEVO_ss, f_SYNEVO_sd, f_SYNEVO_wy, f_SYNEVO_bg, f_SYNEVO_fl, f_SYNEVO_zj, f_SYNEVO_zx, f_SYNEVO_gz, f_SYNEVO_yl, f_SYNEVO_jj, f_SYNEVO_gs, f_SYNEVO_sy,
-                        f_SYNEVO_syb, f_SYNEVO_ylb, f_SYNEVO_zf, f_SYNEVO_cl, f_SYNEVO_cc, f_SYNEVO_dz, f_SYNEVO_dx, f_SYNEVO_wx, f_SYNEVO_yf, f_SYNEVO_yd, f_SYNEVO_zd };
+                    string[] values = { DepName, DepNumber, Leibei, JieDai, f_SYNEVO_fw, f_SYNEVO_ss, f_SYNEVO_sd, f_SYNEVO_wy, f_SYNEVO_bg, f_SYNEVO_fl, f_SYNEVO_zj, f_SYNEVO_zx, f_SYNEVO_gz, f_SYNEVO_yl, f_SYNEVO_jj, f_SYNEVO_gs, f_SYNEVO_sybx,
+                        f_SYNEVO_sy, f_SYNEVO_ylb, f_SYNEVO_zf, f_SYNEVO_cl, f_SYNEVO_cc, f_SYNEVO_dz, f_SYNEVO_dx, f_SYNEVO_wx, f_SYNEVO_yf, f_SYNEVO_yd, f_SYNEVO_zd };
                     List<SqlParam> paras = new List<SqlParam>();
                     for (int j = 0; j < values.Length; j++)
                     {
@@ -164,8 +163,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         private bool IsNotNull()
         {
             ExcelOperation excelOperation = new ExcelOperation();
-            DataSet ds = null;
-            ds = excelOperation.ReadFromFile(_filePath);
+            DataSet ds = excelOperation.ReadFromFile(_filePath);
             dtexcel = ds.Tables["Sheet1"];
             if (dtexcel == null)
             {
