@@ -54,12 +54,12 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                 {
                 // These ToString calls throw on an empty field, and that lands in the catch with
                 // the date format message.
-                string str = Model.GetValue("F_SYNEVO_Text").ToString();
-                string str2 = Model.GetValue("F_SYNEVO_CheckBox").ToString();
-                string str3 = Model.GetValue("F_SYNEVO_HOLIDAY").ToString();
+                string month = Model.GetValue("F_SYNEVO_Text").ToString();
+                string checkBox = Model.GetValue("F_SYNEVO_CheckBox").ToString();
+                string holiday = Model.GetValue("F_SYNEVO_HOLIDAY").ToString();
                     // The month must be a yyyyMM number no later than the current month; text that
                     // will not parse drops to the catch.
-                    if (int.Parse(str) > Convert.ToInt32(DateTime.Now.ToString("yyyyMM")))
+                    if (int.Parse(month) > Convert.ToInt32(DateTime.Now.ToString("yyyyMM")))
                     {
                         View.ShowErrMessage("输入的月份有误!");
                         return;
@@ -67,26 +67,26 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                     string sql = string.Empty;
                     ComboField comboField = View.BusinessInfo.GetField("F_SYNEVO_Combo1") as ComboField;
                     // The state is stored as the display name of the combo item, not as its value.
-                    string str4 = comboField.GetEnumItemName(Model.GetValue("F_SYNEVO_Combo1")).ToString();
-                    if (str4 == "关账")
+                    string state = comboField.GetEnumItemName(Model.GetValue("F_SYNEVO_Combo1")).ToString();
+                    if (state == "关账")
                     {
                         // This query builds its SQL from the text the user typed, unlike the
                         // parameterized write below.
-                        sql = "select * from SYNEVO_t_KAIZHANGSTATE where F_SYNEVO_TEXT1='" + str + "'";
+                        sql = "select * from SYNEVO_t_KAIZHANGSTATE where F_SYNEVO_TEXT1='" + month + "'";
                         // Closing is refused unless a stored row already holds this exact month.
                         if (DBUtils.ExecuteDataSet(Context, sql).Tables[0].Rows.Count == 0)
                         {
-                            View.ShowErrMessage("'"+ str + "暂未开账'");
+                            View.ShowErrMessage("'"+ month + "暂未开账'");
                             return;
                         }
                     }
 
                     List<SqlParam> paras = new List<SqlParam>
                     {
-                        new SqlParam("@State", KDDbType.String, str4),
-                        new SqlParam("@Month", KDDbType.String, str),
-                        new SqlParam("@CheckBox", KDDbType.String, str2),
-                        new SqlParam("@Holiday", KDDbType.String, str3)
+                        new SqlParam("@State", KDDbType.String, state),
+                        new SqlParam("@Month", KDDbType.String, month),
+                        new SqlParam("@CheckBox", KDDbType.String, checkBox),
+                        new SqlParam("@Holiday", KDDbType.String, holiday)
                     };
                     // The table is kept to one row: insert FID=1 the first time, and update it
                     // after that.
