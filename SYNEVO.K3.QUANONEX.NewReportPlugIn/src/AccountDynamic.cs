@@ -42,9 +42,9 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
 
             // For these two buttons F_SYNEVO_YM must be in yyyyMM form. An empty field or any other
             // text throws here, so the clear button fails too.
-            var year = this.View.Model.GetValue("F_SYNEVO_YM").ToString();
-            var iniYear = int.Parse(DateTime.ParseExact(year, "yyyyMM", CultureInfo.InvariantCulture).Year.ToString());
-            var iniMonth = int.Parse(DateTime.ParseExact(year, "yyyyMM", CultureInfo.InvariantCulture).Month.ToString());
+            var period = this.View.Model.GetValue("F_SYNEVO_YM").ToString();
+            var iniYear = DateTime.ParseExact(period, "yyyyMM", CultureInfo.InvariantCulture).Year;
+            var iniMonth = DateTime.ParseExact(period, "yyyyMM", CultureInfo.InvariantCulture).Month;
             if (e.Key.Equals("FBTNOK"))
             {
                 // Year and month are tested together as yyyyMM: a stored row matches when the
@@ -55,7 +55,6 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                 // normally.
                 if (dataTable.Rows.Count == 0)
                 {
-                    bool flags = false;
                     // 取消单击事件
                     e.Cancel = true;
                     // Clears the parameter data so the cancelled filter passes nothing on.
@@ -70,10 +69,8 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                                 parame.ParentPageId = this.View.PageId;
                                 parame.FormId = "GL_RPT_AccountBalance";
                                 // AccountBalanceReportPlugIn checks only that the "Flag" key
-                                // exists. The value stored here is false, because flags is set to
-                                // true only afterwards.
-                                parame.CustomComplexParams["Flag"] = flags;
-                                flags = true;
+                                // exists, so the value false still has it store the amounts.
+                                parame.CustomComplexParams["Flag"] = false;
                                 this.View.ShowForm(parame);
                             }
                             else
