@@ -55,20 +55,16 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                 List<SqlObject> list = new List<SqlObject>();
                 // CustomFilter positions 4 and 6 hold start and end year, and 5 and 7 hold start
                 // and end month; a different filter layout would shift these values.
-                var year1 = filter.FilterParameter.CustomFilter[4];
-                var year2 = filter.FilterParameter.CustomFilter[6];
-                var month1 = filter.FilterParameter.CustomFilter[5];
-                var month2 = filter.FilterParameter.CustomFilter[7];
+                var startYear = Convert.ToInt32(filter.FilterParameter.CustomFilter[4]);
+                var endYear = Convert.ToInt32(filter.FilterParameter.CustomFilter[6]);
+                var startMonth = Convert.ToInt32(filter.FilterParameter.CustomFilter[5]);
+                var endMonth = Convert.ToInt32(filter.FilterParameter.CustomFilter[7]);
                 string sql = "";
                 // Copies the final report table into a session temp table, so the stored rows are
                 // the same rows this report returns.
-                string CreatSql = "select * into #temporary from " + tablename + " ";
+                string CreateSql = "select * into #temporary from " + tablename + " ";
                 // Only rows whose FF100003_NUMBER is '00000' are stored.
                 string sql2 = " select FCyName,FDETAILID,FDEBITLOCAL,FACCOUNTID from #temporary where FF100003_NUMBER='00000'";
-                var startYear = Convert.ToInt32(year1);
-                var endYear = Convert.ToInt32(year2);
-                var startMonth = Convert.ToInt32(month1);
-                var endMonth = Convert.ToInt32(month2);
                 // The delete must match the same start and end year and month exactly, so
                 // re-running a range replaces its rows instead of adding duplicates. Overlapping
                 // but different ranges are left alone.
@@ -80,7 +76,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                     new SqlParam("@StartMonth", KDDbType.Int32, startMonth),
                     new SqlParam("@EndMonth", KDDbType.Int32, endMonth)
                 });
-                DataTable dataTable = DBUtils.ExecuteDataSet(this.Context, CreatSql + sql2).Tables[0];
+                DataTable dataTable = DBUtils.ExecuteDataSet(this.Context, CreateSql + sql2).Tables[0];
                 foreach (DataRow dataRow in dataTable.Rows)
                 {
                     var FCyName = dataRow["FCyName"].ToString();
@@ -109,8 +105,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                 DBUtils.ExecuteBatch(base.Context, list);
             }
             // The report data is returned whether or not any amounts were stored.
-            DataTable reportdata = DBUtils.ExecuteDataSet(this.Context, "select * from " + tablename).Tables[0];
-            return reportdata;
+            return DBUtils.ExecuteDataSet(this.Context, "select * from " + tablename).Tables[0];
         }
         #endregion
 
