@@ -61,7 +61,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         private string[] Type = null;
         public override void BuilderReportSqlAndTempTable(IRptParams filter, string tableName)
         {
-            string CostItemID = "";
+            string itemNumber = "";
             // Same parameter shape as in AccountBalanceReportPlugIn: only the first CustomParams
             // entry is read, as a dictionary.
             var customParams = filter.CustomParams.FirstOrDefault().Value as Dictionary<string, Object>;
@@ -69,30 +69,28 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             // The project filter applies only when exactly one F_SYNEVO_Item entry is present.
             if (cItem.Count == 1)
             {
-                CostItemID = cItem[0].Value.ToString();
+                itemNumber = cItem[0].Value.ToString();
             }
             DynamicObject filter1 = filter.FilterParameter.CustomFilter;
             // The categories chosen in F_SYNEVO_KEMU only decide which headers are shown. The
             // query always sums every KMLB category.
             DynamicObjectCollection keyMu = filter1["F_SYNEVO_KEMU"] as DynamicObjectCollection;
-            var month = filter1["F_SYNEVO_Combo"].ToString();
-            var month1 = filter1["F_SYNEVO_Combo1"].ToString();
-            var period = filter1["F_SYNEVO_Combo2"].ToString();
-            var period1 = filter1["F_SYNEVO_Combo21"].ToString();
+            var startYear = filter1["F_SYNEVO_Combo"].ToString();
+            var endYear = filter1["F_SYNEVO_Combo1"].ToString();
+            var startPeriod = filter1["F_SYNEVO_Combo2"].ToString();
+            var endPeriod = filter1["F_SYNEVO_Combo21"].ToString();
             // Each run starts from no choice, so a refresh with the choice cleared shows every category.
             Type = null;
             if (keyMu.Count != 0)
             {
                 DynamicObject kemu = null;
-                int row = 0;
-                var delType = new List<string>();
+                var typeList = new List<string>();
                 foreach (DynamicObject item in keyMu)
                 {
                     kemu = item[2] as DynamicObject;
-                    delType.Add(kemu[3].ToString());
-                    row++;
+                    typeList.Add(kemu[3].ToString());
                 }
-                Type = delType.ToArray();
+                Type = typeList.ToArray();
             }
             StringBuilder sql1 = new StringBuilder();
             // KSQL_SEQ adds the row sequence column the report framework needs, numbered in 项目编号
@@ -131,23 +129,23 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             var sqlParams = new List<SqlParam>();
             // Both bounds must be filled. The first four characters of 月份, which is yyyyMM text,
             // are compared as strings against the year bounds.
-            if (month != "" && month1 != "")
+            if (startYear != "" && endYear != "")
             {
                 ssql = ssql + " and substring(月份,1,4) between @StartYear and @EndYear";
-                sqlParams.Add(new SqlParam("@StartYear", KDDbType.String, month));
-                sqlParams.Add(new SqlParam("@EndYear", KDDbType.String, month1));
+                sqlParams.Add(new SqlParam("@StartYear", KDDbType.String, startYear));
+                sqlParams.Add(new SqlParam("@EndYear", KDDbType.String, endYear));
             }
             // FPERIOD is compared against string parameters, so both period bounds are needed.
-            if (period != "" && period1 != "")
+            if (startPeriod != "" && endPeriod != "")
             {
                 ssql = ssql + " and FPERIOD between @StartPeriod and @EndPeriod";
-                sqlParams.Add(new SqlParam("@StartPeriod", KDDbType.String, period));
-                sqlParams.Add(new SqlParam("@EndPeriod", KDDbType.String, period1));
+                sqlParams.Add(new SqlParam("@StartPeriod", KDDbType.String, startPeriod));
+                sqlParams.Add(new SqlParam("@EndPeriod", KDDbType.String, endPeriod));
             }
-            if (CostItemID != "")
+            if (itemNumber != "")
             {
                 ssql = ssql + " and 项目编号=@ItemNumber";
-                sqlParams.Add(new SqlParam("@ItemNumber", KDDbType.String, CostItemID));
+                sqlParams.Add(new SqlParam("@ItemNumber", KDDbType.String, itemNumber));
             }
             Logger.Info("费用明细表", ssql);
             DBUtils.Execute(this.Context, ssql, sqlParams);
@@ -205,8 +203,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         /// <returns></returns>
         protected override string GetIdentityFieldIndexSQL(string tableName)
         {
-            string identityIndexSQL = base.GetIdentityFieldIndexSQL(tableName);
-            return identityIndexSQL;
+            return base.GetIdentityFieldIndexSQL(tableName);
         }
         protected override void ExecuteBatch(List<string> listSql)
         {
