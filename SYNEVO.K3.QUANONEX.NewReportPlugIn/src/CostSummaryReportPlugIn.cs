@@ -62,7 +62,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             DynamicObject customFilter = filter.FilterParameter.CustomFilter;
             string F_SYNEVO_MulCombo = customFilter["F_SYNEVO_MulCombo"].ToString();//币别
             string F_SYNEVO_Text = customFilter["F_SYNEVO_Text"].ToString();//期间
-            string text = string.Empty;
+            string productLine = string.Empty;
             DynamicObject F_SYNEVO_Item = customFilter["F_SYNEVO_Item"] as DynamicObject;//项目号
             DynamicObject F_SYNEVO_CPX = customFilter["F_SYNEVO_CPX"] as DynamicObject;//产品线
             DynamicObjectCollection F_SYNEVO_KEMU = customFilter["F_SYNEVO_KEMU"] as DynamicObjectCollection;//科目类别
@@ -74,15 +74,15 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             // for every lookup row.
             if (F_SYNEVO_KEMU.Count != 0)
             {
-                DynamicObject dynamicObject2 = null;
+                DynamicObject category = null;
                 List<string> list = new List<string>();
 
                 foreach (DynamicObject item in F_SYNEVO_KEMU)
                 {
                     // Reads by position: entry field 2 is the category object, and its field 3 is
                     // taken as the value that must equal a lookup FDATAVALUE column name.
-                    dynamicObject2 = (item[2] as DynamicObject);
-                    list.Add(dynamicObject2[3].ToString());
+                    category = (item[2] as DynamicObject);
+                    list.Add(category[3].ToString());
                 }
                 this.Type = list.ToArray();
             }
@@ -91,37 +91,37 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             // The outer query joins T1, one debit total per project number over all voucher
             // entries, unfiltered by account, year or period; the ROW_NUMBER column from KSQL_SEQ
             // orders rows by project number.
-            string format = $"/*dialect*/ select T.*,T1.FDEBIT,{ column} into { tableName} from ( select FPERIOD,月份, 产品线, 项目编号,sum(主营业务成本) 主营业务成本,sum(主营业务收入) 主营业务收入,sum(其他业务支出)其他业务支出,sum(其他业务收入)其他业务收入 ";
-            stringBuilder.Append(format);
-            string fFormulaChange = "";
+            string selectSql = $"/*dialect*/ select T.*,T1.FDEBIT,{ column} into { tableName} from ( select FPERIOD,月份, 产品线, 项目编号,sum(主营业务成本) 主营业务成本,sum(主营业务收入) 主营业务收入,sum(其他业务支出)其他业务支出,sum(其他业务收入)其他业务收入 ";
+            stringBuilder.Append(selectSql);
+            string totalFormula = "";
 
             for (int i = 0; i < KMLB.Rows.Count; i++)
             {
                 // Each lookup value is used raw as both a LIKE pattern and a column name, so it
                 // must be a valid SQL identifier and must not contain a quote or bracket.
-                string te = ",sum(" + KMLB.Rows[i]["FDATAVALUE"].ToString() + ") " + KMLB.Rows[i]["FDATAVALUE"].ToString();
-                fFormulaChange += "sum(isnull(" + KMLB.Rows[i]["FDATAVALUE"].ToString() + ",0))+";
-                stringBuilder.Append(te);
+                string sumColumn = ",sum(" + KMLB.Rows[i]["FDATAVALUE"].ToString() + ") " + KMLB.Rows[i]["FDATAVALUE"].ToString();
+                totalFormula += "sum(isnull(" + KMLB.Rows[i]["FDATAVALUE"].ToString() + ",0))+";
+                stringBuilder.Append(sumColumn);
             }
 
 
 
             // A closing 0 takes the last term's trailing "+", so with zero lookup rows the total is 0.
-            fFormulaChange = "," + fFormulaChange + "0 as 总金额";
-            stringBuilder.Append(fFormulaChange);
+            totalFormula = "," + totalFormula + "0 as 总金额";
+            stringBuilder.Append(totalFormula);
             stringBuilder.Append($" from (select convert(varchar(6), FDATE, 112) 月份, h.F_PJXX_TEXT 产品线, h.FNUMBER 项目编号, FPERIOD ");
             for (int i = 0; i < KMLB.Rows.Count; i++)
             {
                 // Matching is a substring test on the account full name, so an account whose name
                 // contains two category values is counted in both columns.
-                string te = ",case  when e.FFULLNAME  like  '%" + KMLB.Rows[i]["FDATAVALUE"].ToString() + "%' then FDEBIT end as " + KMLB.Rows[i]["FDATAVALUE"].ToString();
-                stringBuilder.Append(te);
+                string caseColumn = ",case  when e.FFULLNAME  like  '%" + KMLB.Rows[i]["FDATAVALUE"].ToString() + "%' then FDEBIT end as " + KMLB.Rows[i]["FDATAVALUE"].ToString();
+                stringBuilder.Append(caseColumn);
             }
 
             // The cost and expense categories take FDEBIT; the two income ones take FCREDIT, the
             // side income is posted on. Rows are kept only where the flex item group name contains
             // "项目" and the account is in one of the listed expense or business groups.
-            string te0 = @",case  when e.FFULLNAME  like  '%主营业务成本%' then FDEBIT end as  主营业务成本,case  when e.FFULLNAME like '%其他业务支出%' then FDEBIT end as  其他业务支出
+            string tailSql = @",case  when e.FFULLNAME  like  '%主营业务成本%' then FDEBIT end as  主营业务成本,case  when e.FFULLNAME like '%其他业务支出%' then FDEBIT end as  其他业务支出
                               ,case  when e.FFULLNAME  like  '%主营业务收入%' then FCREDIT end as  主营业务收入,case  when e.FFULLNAME like '%其他业务收入%' then FCREDIT end as  其他业务收入
                                         from T_GL_VOUCHER a left join T_GL_VOUCHERENTRY b 
 										on a.FVOUCHERID=b.FVOUCHERID left join T_BD_ACCOUNT c on b.FACCOUNTID=c.FACCTID --凭证关联科目 
@@ -142,7 +142,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                                     where 总金额+isnull(其他业务支出,0)+isnull( 主营业务成本,0)+isnull(主营业务收入,0)+isnull(其他业务收入,0)!=0";
 
 
-            stringBuilder.Append(te0);
+            stringBuilder.Append(tailSql);
 
             string sql = stringBuilder.ToString();
 
@@ -162,15 +162,15 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
 
             if (F_SYNEVO_CPX != null)
             {
-                text = F_SYNEVO_CPX["FDataValue"].ToString();
-                sql = sql + " and 产品线='" + text.Replace("'", "''") + "'";
+                productLine = F_SYNEVO_CPX["FDataValue"].ToString();
+                sql = sql + " and 产品线='" + productLine.Replace("'", "''") + "'";
             }
 
-            string text2 = string.Empty;
+            string itemNumber = string.Empty;
             if (F_SYNEVO_Item != null)
             {
-                text2 = F_SYNEVO_Item["Number"].ToString();
-                sql = sql + " and 项目编号='" + text2.Replace("'", "''") + "'";
+                itemNumber = F_SYNEVO_Item["Number"].ToString();
+                sql = sql + " and 项目编号='" + itemNumber.Replace("'", "''") + "'";
             }
             Logger.Info("费用汇总表", sql);
             // The select-into fills tableName before the base call, which expects the temp table
@@ -227,9 +227,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         {
             
 
-            string result = base.GetIdentityFieldIndexSQL(tableName);
-
-            return result;
+            return base.GetIdentityFieldIndexSQL(tableName);
         }
 
         protected override void ExecuteBatch(List<string> listSql)
