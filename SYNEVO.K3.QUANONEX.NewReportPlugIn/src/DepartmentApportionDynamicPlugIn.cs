@@ -65,26 +65,25 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             DynamicObject customFilter= filter.FilterParameter.CustomFilter;
             string m = customFilter["F_SYNEVO_Combo"].ToString();
             //科目
-            DynamicObjectCollection DynamicObjectCollection = customFilter["F_SYNEVO_KEMU1"] as DynamicObjectCollection;
+            DynamicObjectCollection subjects = customFilter["F_SYNEVO_KEMU1"] as DynamicObjectCollection;
 
-            DynamicObjectCollection DynamicObjectCollection2 = customFilter["F_SYNEVO_DEPS"] as DynamicObjectCollection;
-            string dateY = customFilter["F_SYNEVO_YM"].ToString();
+            DynamicObjectCollection departments = customFilter["F_SYNEVO_DEPS"] as DynamicObjectCollection;
+            string yearMonth = customFilter["F_SYNEVO_YM"].ToString();
             // KSQL_SEQ comes from the base service. Formatting it with T.部门编码 adds the sequence
             // column the report grid needs, ordered by department code.
             string KSQL_SEQ_T = string.Format(KSQL_SEQ, " T.部门编码 ");
-            if (dateY != null)
+            if (yearMonth != null)
             {
                 // The filter value must be six digits in yyyyMM form or ParseExact throws. For
                 // example, "202403" gives Month "3" and Year "2024". The month has no leading
                 // zero, and the delete, insert and final filter all use that form.
-                Month = DateTime.ParseExact(dateY, "yyyyMM", CultureInfo.InvariantCulture).Month.ToString();
-                Year = DateTime.ParseExact(dateY, "yyyyMM", CultureInfo.InvariantCulture).Year.ToString();
+                Month = DateTime.ParseExact(yearMonth, "yyyyMM", CultureInfo.InvariantCulture).Month.ToString();
+                Year = DateTime.ParseExact(yearMonth, "yyyyMM", CultureInfo.InvariantCulture).Year.ToString();
             }
-            string sql = "";
-            // This query builds the report's temp table. It has the same shape as sqlWhere below
+            // This query builds the report's temp table. It has the same shape as summarySql below
             // but adds the 公司活动 and 部门活动 columns. The WHERE clauses added later attach to the
             // outer alias T, so they can filter on the aliased totals such as 部门 and F_SYNEVO_YF.
-            sql = @" select *," + KSQL_SEQ_T + @" into " + tableName + @" from(   select 部门编码,FDEPTID,部门,FNUMBER as FNUMBER2,FPERIOD,FYEAR,isnull(sum(研发费用_租金_房屋租金),0)F_SYNEVO_YF,isnull(sum(研发费用_租金_宿舍租金),0)F_SYNEVO_SS
+            string sql = @" select *," + KSQL_SEQ_T + @" into " + tableName + @" from(   select 部门编码,FDEPTID,部门,FNUMBER as FNUMBER2,FPERIOD,FYEAR,isnull(sum(研发费用_租金_房屋租金),0)F_SYNEVO_YF,isnull(sum(研发费用_租金_宿舍租金),0)F_SYNEVO_SS
                             ,isnull(sum(研发费用_水电费),0)F_SYNEVO_SDF,isnull(sum(研发费用_物业管理费),0)F_SYNEVO_WY,isnull(sum(研发费用_办公费),0)F_SYNEVO_BG,isnull(sum(研发费用_福利费),0)F_SYNEVO_FL
                             ,isnull(sum(研发费用_折旧费),0)F_SYNEVO_ZJ,isnull(sum(研发费用_服务费_装修服务费),0)F_SYNEVO_ZX,
 							isnull(sum(研发费用_人工成本_工资),0)F_SYNEVO_GZ,isnull(sum(研发费用_人工成本_奖金),0)F_SYNEVO_JJ,
@@ -118,12 +117,11 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                             and " + Year + "*100+" + Month + @" between F_SYNEVO_STARTYEAR*100+F_SYNEVO_STARTMONTH and F_SYNEVO_ENDYEAR*100+F_SYNEVO_ENDMONTH
                             )T
                             group by 部门编码,部门,FPERIOD,FYEAR,FDEPTID,FNUMBER )T  ";
-            string sqlWhere = "";
             // This is the source for the summary-table rewrite. The loop below reads its result by
             // column position: 0 to 5 are the key and period columns, 6 to 29 are the amount
             // columns in this select order, and 30 is num. Adding or reordering a select item here
             // shifts every dr[n] index below.
-            sqlWhere = @"select *  from(   select 部门编码,FDEPTID,部门,FNUMBER as FNUMBER2,FPERIOD,FYEAR,isnull(sum(研发费用_租金_房屋租金),0)F_SYNEVO_YF,isnull(sum(研发费用_租金_宿舍租金),0)F_SYNEVO_SS
+            string summarySql = @"select *  from(   select 部门编码,FDEPTID,部门,FNUMBER as FNUMBER2,FPERIOD,FYEAR,isnull(sum(研发费用_租金_房屋租金),0)F_SYNEVO_YF,isnull(sum(研发费用_租金_宿舍租金),0)F_SYNEVO_SS
                             ,isnull(sum(研发费用_水电费),0)F_SYNEVO_SDF,isnull(sum(研发费用_物业管理费),0)F_SYNEVO_WY,isnull(sum(研发费用_办公费),0)F_SYNEVO_BG,isnull(sum(研发费用_福利费),0)F_SYNEVO_FL
                             ,isnull(sum(研发费用_折旧费),0)F_SYNEVO_ZJ,isnull(sum(研发费用_服务费_装修服务费),0)F_SYNEVO_ZX,
 							isnull(sum(研发费用_人工成本_工资),0)F_SYNEVO_GZ,isnull(sum(研发费用_人工成本_奖金),0)F_SYNEVO_JJ,
@@ -160,15 +158,15 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             // The chosen month is rewritten from scratch. All rows for this period and year are
             // removed first, so running the report twice does not double the rows. FPERIOD is
             // compared as text, for example '3'.
-            string e = $@"delete from SYNEVO_t_GBMFYHZMX where FPERIOD='{Month}' and FYEAR='{Year}'";
-            DBUtils.Execute(base.Context, e);
+            string deleteSql = $@"delete from SYNEVO_t_GBMFYHZMX where FPERIOD='{Month}' and FYEAR='{Year}'";
+            DBUtils.Execute(base.Context, deleteSql);
             List<SqlObject> ls = new List<SqlObject>();
             // Each inner row puts its F_SYNEVO_AMOUNT into exactly one column, chosen by the
             // subject ID in F_SYNEVO_KM; the other columns stay null. SUM skips those nulls, and
             // isnull turns a column with no matching rows into 0. Rows are kept when the year and
             // month, taken together as yyyyMM, fall in the start-to-end range, also across a year
             // end. Rows with F_SYNEVO_HSWD equal to 0 are left out.
-            DataTable dt = DBUtils.ExecuteDataSet(this.Context, sqlWhere).Tables[0];
+            DataTable dt = DBUtils.ExecuteDataSet(this.Context, summarySql).Tables[0];
             foreach (DataRow dr in dt.Rows)
             {
                 string FNUMBER2 = dr[1].ToString();
@@ -214,19 +212,19 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             List<SqlParam> paramList = new List<SqlParam>();
             // The department filter must come before the date and subject clauses, because only
             // these branches add the WHERE that those later clauses continue with "and".
-            if (DynamicObjectCollection2.Count() != 0)
+            if (departments.Count() != 0)
             {
-                if (DynamicObjectCollection2.Count() == 1)
+                if (departments.Count() == 1)
                 {
-                    foreach (DynamicObject DynamicObject2 in DynamicObjectCollection2)
+                    foreach (DynamicObject item in departments)
                     {
-                        DynamicObject d = DynamicObject2[2] as DynamicObject;
-                        string dd = d[3].ToString();
+                        DynamicObject d = item[2] as DynamicObject;
+                        string deptName = d[3].ToString();
                         // Each department name is passed as its own numbered parameter,
                         // @DeptName0, @DeptName1 and so on. The value is taken from position 3 of
                         // the referenced department object.
                         string paramName = "@DeptName" + paramList.Count;
-                        paramList.Add(new SqlParam(paramName, KDDbType.String, dd));
+                        paramList.Add(new SqlParam(paramName, KDDbType.String, deptName));
                          sql = sql + @" where T.部门=" + paramName;
                     }
                 }
@@ -235,12 +233,12 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                     // The 1=0 seed term, which matches nothing, lets every chosen department be
                     // appended as a plain "or" term, with no special case for the first one.
                     sql = sql + " where (1=0";
-                    foreach (DynamicObject DynamicObject2 in DynamicObjectCollection2)
+                    foreach (DynamicObject item in departments)
                     {
-                        DynamicObject d = DynamicObject2[2] as DynamicObject;
-                        string dd = d[3].ToString();
+                        DynamicObject d = item[2] as DynamicObject;
+                        string deptName = d[3].ToString();
                         string paramName = "@DeptName" + paramList.Count;
-                        paramList.Add(new SqlParam(paramName, KDDbType.String, dd));
+                        paramList.Add(new SqlParam(paramName, KDDbType.String, deptName));
                         sql = sql + @" or T.部门=" + paramName;
                     }
                     sql = sql + ")";
@@ -251,28 +249,26 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                 // When no department is chosen, only this fixed list of department names is shown.
                 sql = sql + @" where 部门 in ('产品工程部', '手机产品线', '质量部', 'NPI', '可穿戴产品线', '可测量产品线', '产品开发部', '基础材料部', '战略Mrketing', '技术委员会') ";
             }
-            if (dateY != null)
+            if (yearMonth != null)
             {
-                Month = DateTime.ParseExact(dateY, "yyyyMM", CultureInfo.InvariantCulture).Month.ToString();
-                Year = DateTime.ParseExact(dateY, "yyyyMM", CultureInfo.InvariantCulture).Year.ToString();
+                Month = DateTime.ParseExact(yearMonth, "yyyyMM", CultureInfo.InvariantCulture).Month.ToString();
+                Year = DateTime.ParseExact(yearMonth, "yyyyMM", CultureInfo.InvariantCulture).Year.ToString();
                 // The period is compared as a number and the year as text. Both use the values
                 // just parsed from the filter.
                 sql = sql + " and FPERIOD=" + Month + " and FYEAR='" + Year + "'";
             }
-            if (DynamicObjectCollection.Count != 0)
+            if (subjects.Count != 0)
             {
                 DynamicObject d = null;
-                int num = 0;
-                List<string> dd = new List<string>();
-                foreach (DynamicObject DynamicObject2 in DynamicObjectCollection)
+                List<string> names = new List<string>();
+                foreach (DynamicObject item in subjects)
                 {
                     // Position 3 of each chosen subject is its name. GetReportHeaders matches
                     // these names to columns, and any name not listed there is skipped.
-                    d = DynamicObject2[2] as DynamicObject;
-                    dd.Add(d[3].ToString());
-                    num++;
+                    d = item[2] as DynamicObject;
+                    names.Add(d[3].ToString());
                 }
-                Type = dd.ToArray();
+                Type = names.ToArray();
                
             }
             else
@@ -440,8 +436,7 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         }
         protected override string GetIdentityFieldIndexSQL(string tableName)
         {
-            string iDsetTable = base.GetIdentityFieldIndexSQL(tableName);
-            return iDsetTable;
+            return base.GetIdentityFieldIndexSQL(tableName);
         }
 
         protected override void ExecuteBatch(List<string> listSql)
