@@ -80,15 +80,14 @@ namespace SYNEVO.K3.IScheduleServicePlugIn
                     }
                 }
                 Ids.Append("\"}");
-                string Idss = JsonConvert.SerializeObject(Ids.ToString());
                 string submitid = Ids.ToString();
                 K3CloudApiClient api = new K3CloudApiClient(url);
                 string result = api.ValidateLogin(dbid, login, pwd, 2052);
                 JObject jsonObj = JObject.Parse(result);
                 // Only login result type 1 proceeds; any other value ends the run silently without
                 // a log entry.
-                int load = jsonObj["LoginResultType"].Value<int>();
-                if (load == 1)
+                int loginResultType = jsonObj["LoginResultType"].Value<int>();
+                if (loginResultType == 1)
                 {
                     var submitResult = api.Submit("SYNEVO_XMGSDJ", submitid);
                     JObject jsonObj2 = JObject.Parse(submitResult);
