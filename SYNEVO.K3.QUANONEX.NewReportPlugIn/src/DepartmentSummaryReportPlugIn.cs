@@ -73,7 +73,6 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
             string order = string.Format(KSQL_SEQ, " T.FNUMBER ");
 
             DynamicObject obj = filter.FilterParameter.CustomFilter;
-            DynamicPropertyCollection dy = obj.DynamicObjectType.Properties;
             DynamicObjectCollection dep = obj["F_SYNEVO_DEP"] as DynamicObjectCollection;//核算部门
             DynamicObjectCollection number = obj["F_SYNEVO_NUMBER"] as DynamicObjectCollection;//核算项目
             // Single quotes are doubled because the year-month value is pasted into SQL string
@@ -248,8 +247,8 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                         DynamicObject temp = item[2] as DynamicObject;
                         // The project number is taken from index 4 of the referenced object, with
                         // quotes doubled for the SQL literal.
-                        string numbe = temp[4].ToString().Replace("'", "''");
-                        sql = sql + @"  and T.FNUMBER='" + numbe + "' ";
+                        string projectNumber = temp[4].ToString().Replace("'", "''");
+                        sql = sql + @"  and T.FNUMBER='" + projectNumber + "' ";
                     }
                 }
                 else
@@ -260,8 +259,8 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
                     foreach (DynamicObject item in number)
                     {
                         DynamicObject temp = item[2] as DynamicObject;
-                        string numbe = temp[4].ToString().Replace("'", "''");
-                        sql = sql + @" or T.FNUMBER='" + numbe + "' ";
+                        string projectNumber = temp[4].ToString().Replace("'", "''");
+                        sql = sql + @" or T.FNUMBER='" + projectNumber + "' ";
                     }
                     sql += " )";
                 }
@@ -343,9 +342,8 @@ namespace SYNEVO.K3.QUANONEX.NewReportPlugIn
         protected override string GetIdentityFieldIndexSQL(string tableName)
         {
             // 无需指定索引字段的话，调用下基类方法即可
-            string res = base.GetIdentityFieldIndexSQL(tableName);
             // No identity index column is needed beyond what the base class provides.
-            return res;
+            return base.GetIdentityFieldIndexSQL(tableName);
 
         }
         /// <summary>
