@@ -35,7 +35,7 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
             // Unlike the summary, this join uses only the bill number and the order entry id, with
             // no line sequence. Left joins keep every base row, and unmatched rows get null
             // customer, item, product line and order number.
-            string appwendSql = @"/*dialect*/
+            string appendSql = @"/*dialect*/
                             select t1.*,t6.FDATAVALUE as F_SYNEVO_PRODUCTLINE,t3.FNUMBER as F_SYNEVO_ITEM,t4.FNAME as F_SYNEVO_CUSTOMER,t2.F_GALMENIA_TEXT as F_SYNEVO_CUSTOMERORDER
 							into {0} from {1} t1 left join (select a.FBILLNO,b.FSEQ,b.F_GALMENIA_BASE1,b.FENTRYID,a.F_GALMENIA_BASE,F_GALMENIA_TEXT,b.F_GALMENIA_ASSISTANT from  T_SAL_ORDER a left join T_SAL_ORDERENTRY b on a.FID=b.FID 
                                 )t2 on t1.FBILLNO=t2.FBILLNO  and t1.FORDERID=t2.FENTRYID 
@@ -43,7 +43,7 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
 							left join T_BD_CUSTOMER_L t4 on t4.FCUSTID=t2.F_GALMENIA_BASE left join T_BAS_ASSISTANTDATAENTRY_L t6 on t6.FENTRYID=t2.F_GALMENIA_ASSISTANT";
             // {0} is the target that SELECT INTO creates, and {1} is the temp table the base
             // report just filled.
-            strSubSql.AppendFormat(appwendSql, tableName, SqlTable);
+            strSubSql.AppendFormat(appendSql, tableName, SqlTable);
             DBUtils.Execute(this.Context, strSubSql.ToString());
         }
         public override void CloseReport()

@@ -35,15 +35,14 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
             StringBuilder strSubSql = new StringBuilder();
             // Rows match a delivery on header id and entry id. Rows whose FBILLNAME is '应收单' match
             // nothing, so they stay in the result with the added columns null.
-            string appwendSql = @"/*dialect*/
+            string appendSql = @"/*dialect*/
                             select t1.*,t4.FNAME as F_SYNEVO_CUSTOMER,t6.FDATAVALUE as F_SYNEVO_PRODUCTLINE,t3.FNUMBER as F_SYNEVO_ITEM,t2.F_GALMENIA_TEXT as F_SYNEVO_CUSTOMERORDER
                             into {0} from {1} t1 left join (select FENTRYID,a.FID,b.F_GALMENIA_BASE1,a.F_GALMENIA_BASE,b.F_GALMENIA_ASSISTANT,b.F_GALMENIA_TEXT from T_SAL_OUTSTOCK a left join T_SAL_OUTSTOCKENTRY b on a.FID=b.FID)
                             t2 on t1.FID=t2.FID and t1.FENTRYID=t2.FENTRYID and FBILLNAME!='应收单' 
                             left join  T_BAS_PREBDONE t3 on t3.FID=t2.F_GALMENIA_BASE1
                             left join T_BD_CUSTOMER_L t4 on t2.F_GALMENIA_BASE=t4.FCUSTID left join T_BAS_ASSISTANTDATAENTRY_L t6 on t6.FENTRYID=t2.F_GALMENIA_ASSISTANT";
-            strSubSql.AppendFormat(appwendSql, tableName, SqlTable);
-            string SqlTable12 = "select * from "+ SqlTable;
-            DBUtils.Execute(this.Context, SqlTable12);
+            strSubSql.AppendFormat(appendSql, tableName, SqlTable);
+            DBUtils.Execute(this.Context, "select * from "+ SqlTable);
             // This runs only after the base report has filled SqlTable, because t1 reads from it.
             DBUtils.Execute(this.Context, strSubSql.ToString());
         }

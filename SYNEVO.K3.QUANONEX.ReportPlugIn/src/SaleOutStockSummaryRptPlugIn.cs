@@ -35,13 +35,12 @@ namespace SYNEVO.K3.QUANONEX.ReportPlugIn
             // names or numbers. The salesperson's deliveries and entries are grouped to one row
             // per salesperson id, so each summary row stays one row; where they name several
             // customers or items, the highest id is shown.
-            string appwendSql = @"/*dialect*/
+            string appendSql = @"/*dialect*/
                             select t1.*,t2.F_GALMENIA_BASE as F_SYNEVO_CUSTOMER,t2.F_GALMENIA_BASE1 as F_SYNEVO_ITEM
                             into {0} from {1} t1 left join (select a.FSALERID,max(a.F_GALMENIA_BASE) F_GALMENIA_BASE,max(b.F_GALMENIA_BASE1) F_GALMENIA_BASE1
                             from T_SAL_OUTSTOCK a left join  T_SAL_OUTSTOCKENTRY b on b.FID=a.FID group by a.FSALERID) t2 on t1.FSALERID=t2.FSALERID";
-            strSubSql.AppendFormat(appwendSql, tableName, SqlTable);
-            string SqlTable1 =string.Format("/*dialect*/ select * from {0}", SqlTable);
-            DBUtils.Execute(this.Context, SqlTable1);
+            strSubSql.AppendFormat(appendSql, tableName, SqlTable);
+            DBUtils.Execute(this.Context, string.Format("/*dialect*/ select * from {0}", SqlTable));
             // This must run after the base call has filled SqlTable, which the SELECT INTO reads
             // as t1.
             DBUtils.Execute(this.Context, strSubSql.ToString());
