@@ -9,7 +9,6 @@ using Kingdee.BOS.Contracts;
 using Kingdee.BOS.WebApi.Client;
 using Kingdee.BOS.Core.Log;
 using Newtonsoft.Json.Linq;
-using Newtonsoft.Json;
 using Kingdee.BOS.ServiceHelper;
 using Kingdee.BOS.App.LogService;
 
